@@ -387,7 +387,7 @@ namespace Throughline
         private void textmenu_Click(object sender, RoutedEventArgs e)
         {
             //opens the text menu of the selected card.
-            if (selectedCard < 0 || selectedCard > cardText.Count) return;
+            if (selectedCard < 0 || selectedCard > cardText.Count - 1) return;
             cardText[selectedCard].Title = ((TextBox)cards[selectedCard].Children[5]).Text;
             cardText[selectedCard].Show();
         }
