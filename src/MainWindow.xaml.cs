@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -54,8 +55,9 @@ namespace Throughline
             if (allArgs.Length > 1)
             {
                 // The first command-line argument is treated as a deck path and opened directly; a
-                // failure here is not caught.
-                open(allArgs[1], null);
+                // file that cannot be read is reported in a message box.
+                try { open(allArgs[1], null); }
+                catch { System.Windows.MessageBox.Show("File not available."); }
             }
             else
             {
@@ -209,11 +211,14 @@ namespace Throughline
                 }
             }
             // Double click opens the text window modally, whereas the Text button opens it
-            // modeless.
+            // modeless; a text window that is already open is brought to the front instead.
             if(e.ClickCount > 1 && selectedCard > -1 && selectedCard < cards.Count) //Double clicking opens the card menu
             {
                 cardText[selectedCard].Title = ((TextBox)cards[selectedCard].Children[5]).Text; //Sets the title accordingly. This is why we have cardText, so that each card the user edits only when they want to as opposed to constantly.
-                cardText[selectedCard].ShowDialog();
+                if (cardText[selectedCard].IsVisible)
+                    cardText[selectedCard].Activate();
+                else
+                    cardText[selectedCard].ShowDialog();
             }
         }
         /// <summary>
@@ -246,8 +251,8 @@ namespace Throughline
         private void canvas_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // Finds the slot to drop into. A phantom copy of the dragged card is appended with
-            // order 100 so that adjustCards computes where "after the last card" lies; that only
-            // holds while every real order is below 100.
+            // an order above every real one so that adjustCards computes where "after the last
+            // card" lies.
             if (moveIndex != -1)//If a card was moved
             {
                 Point resultantLoc = cardLocs[moveIndex];
@@ -255,20 +260,19 @@ namespace Throughline
                 // before any return.
                 cardLocs.Add(cardLocs[moveIndex]);
                 cards.Add(cards[moveIndex]);
-                cardOrder.Add(100); //Temporary Card Order.
+                cardOrder.Add(cardOrder.Max() + 1); //Temporary Card Order.
                 adjustCards();
-                double minDist = 800000;
+                double minDist = double.MaxValue;
                 int newIndex = -1; //Find the card closest to the resultant location of the card.
                 for (int k = 0; k < cardLocs.Count; k++)
                 {
-                    // The vertical term is divided by 100000, so horizontal distance almost
-                    // entirely decides the nearest card. The phantom index itself can win, meaning
-                    // the drop was past the last card.
+                    // Squared distance between the slot and the drop point. The phantom index
+                    // itself can win, meaning the drop was past the last card.
                     if ((((cardLocs[k].X - resultantLoc.X) * (cardLocs[k].X - resultantLoc.X) + (cardLocs[k].Y 
-                        - resultantLoc.Y) * (cardLocs[k].Y - resultantLoc.Y) / 100000) < minDist))
+                        - resultantLoc.Y) * (cardLocs[k].Y - resultantLoc.Y)) < minDist))
                         {
                         minDist = ((cardLocs[k].X - resultantLoc.X) * (cardLocs[k].X - resultantLoc.X) + (cardLocs[k].Y 
-                            - resultantLoc.Y) * (cardLocs[k].Y - resultantLoc.Y) / 100000);//Brute forced distance
+                            - resultantLoc.Y) * (cardLocs[k].Y - resultantLoc.Y));//Brute forced distance
                         newIndex = k;
                     }
                 }
@@ -394,7 +398,7 @@ namespace Throughline
         private void color_Click(object sender, RoutedEventArgs e)
         {
             //opens the color dialog and sets the background color.
-            if (selectedCard == -1) return;
+            if (selectedCard < 0 || selectedCard > cards.Count - 1) return;
             WF.ColorDialog c = new WF.ColorDialog();
             // System.Windows.Forms colour is converted channel by channel into a WPF colour,
             // keeping alpha.
@@ -431,7 +435,7 @@ namespace Throughline
         }
         /// <summary>
         /// sender is either a menu or button source, or a string path (the command-line path or an
-        /// empty string for the instruction deck). path is set to the dialog's FileName afterwards,
+        /// empty string for the instruction deck). path is set to the dialog's FileName after a load,
         /// which is empty for the string cases, so the next save asks for a file.
         /// </summary>
         private void open(object sender, RoutedEventArgs e)
@@ -451,9 +455,10 @@ namespace Throughline
                     clear(); //Overwriting always. 
                     try
                     {
-                        FileStream file = new FileStream(f.FileName, FileMode.Open); //Open a file stream.
-                        v.Load(file, DataFormats.Rtf); //Load the flowdocument.
-                        file.Close();
+                        using (FileStream file = new FileStream(f.FileName, FileMode.Open)) //Open a file stream.
+                        {
+                            v.Load(file, DataFormats.Rtf); //Load the flowdocument.
+                        }
                     }
                     catch
                     {
@@ -461,15 +466,18 @@ namespace Throughline
                         return;
                     }
                 }
+                else
+                    return; //Cancelled: the deck and its path stay as they were.
             }
             else if ((string)sender != "") //String being sent in indicates a path passed in from the command line. ex -> Throughline.exe path/to/file
             {
                 clear();
                 TextRange range = new TextRange(doc.ContentStart, doc.ContentEnd);
                 
-                FileStream file = new FileStream((string)sender, FileMode.Open); //Open a file stream.
-                range.Load(file, DataFormats.Rtf); //Load the flowdocument.
-                file.Close();
+                using (FileStream file = new FileStream((string)sender, FileMode.Open)) //Open a file stream.
+                {
+                    range.Load(file, DataFormats.Rtf); //Load the flowdocument.
+                }
             }
             else //Setting this to a blank string will load a deck with instructions at first run.
             {
@@ -488,91 +496,102 @@ namespace Throughline
             // it from doc, which would upset iterating doc.Blocks directly.
             Block[] returnList = new Block[doc.Blocks.Count];
             doc.Blocks.CopyTo(returnList, 0);
-            for (int j = 0; j < returnList.Length; j++)
+            // A paragraph that is not in deck layout, as in an ordinary rich text file, fails to
+            // parse; the partly read deck is then cleared.
+            try
             {
-                if (caseFlag == 0)
+                for (int j = 0; j < returnList.Length; j++)
                 {
-                    Grid g = newGrid();
-                    g.Visibility = Visibility.Visible;
-                    cards.Add(g);
-                    cardLocs.Add(new Point(0, 0));
-                    cardText.Add(new TextMenu());
-                    int max = -1;
-                    foreach (int i in cardOrder)
+                    if (caseFlag == 0)
                     {
-                        if (max < i)
+                        Grid g = newGrid();
+                        g.Visibility = Visibility.Visible;
+                        cards.Add(g);
+                        cardLocs.Add(new Point(0, 0));
+                        cardText.Add(new TextMenu());
+                        int max = -1;
+                        foreach (int i in cardOrder)
                         {
-                            max = i;
+                            if (max < i)
+                            {
+                                max = i;
+                            }
+                        }
+                        cardOrder.Add(max + 1);
+                        ((TextBox)g.Children[5]).Text = "New Card";
+                        ((TextBox)g.Children[5]).SizeChanged += resizeTextBox;
+                        ((GridSplitter)g.Children[4]).DragDelta += resizeY;
+                        ((GridSplitter)g.Children[3]).DragDelta += resizeX;
+                        ((GridSplitter)g.Children[2]).DragDelta += resizeY;
+                        ((GridSplitter)g.Children[1]).DragDelta += resizeX;
+                        canvas.Children.Add(cards[cards.Count - 1]);
+                        select(cards.Count - 1);
+                        adjustCards();
+                        // The title's text and font come from this paragraph's text and font
+                        // properties.
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+
+                        ((TextBox)g.Children[5]).Text = range.Text;
+                        ((TextBox)g.Children[5]).FontFamily = returnList[j].FontFamily;
+                        ((TextBox)g.Children[5]).FontSize = returnList[j].FontSize;
+                        ((TextBox)g.Children[5]).FontStyle = returnList[j].FontStyle;
+                        ((TextBox)g.Children[5]).FontWeight = returnList[j].FontWeight;
+                        ((TextBox)g.Children[5]).UpdateLayout();
+                        // Run again after the title font changes, because card size depends on it.
+                        adjustCards();
+                        caseFlag = 1;
+                    }
+                    else if (caseFlag == 1)
+                    {
+                        BrushConverter bc = new BrushConverter();
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+                        ((GroupBox)cards[cards.Count - 1].Children[0]).Background = ((SolidColorBrush)bc.ConvertFromString(range.Text));
+                        caseFlag = 2;
+                    }
+                    else if (caseFlag == 2)
+                    {
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+                        // Numbers are parsed with the current culture, matching how save wrote them
+                        // with ToString.
+                        cards[cards.Count - 1].ColumnDefinitions[1].Width = new GridLength(double.Parse(range.Text));
+                        caseFlag = 3;
+                    }
+                    else if (caseFlag == 3)
+                    {
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+                        cards[cards.Count - 1].RowDefinitions[1].Height = new GridLength(double.Parse(range.Text));
+                        caseFlag = 4;
+                    }
+                    else if (caseFlag == 4)
+                    {
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+                        // Overwrites the order assigned on creation; duplicates in the file are kept
+                        // as they are.
+                        cardOrder[cardOrder.Count - 1] = int.Parse(range.Text);
+                        cardText[cardText.Count - 1].text.Document.Blocks.Clear();
+                        caseFlag = 5;
+                    }
+                    else if(caseFlag == 5)
+                    {
+                        TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
+                        // Must match the separator written by save exactly; any paragraph that
+                        // differs, even by whitespace, becomes card content.
+                        if (range.Text == "_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_")
+                        {
+                            caseFlag = 0;
+                        }
+                        else
+                        {
+                            cardText[cardText.Count - 1].text.Document.Blocks.Add(returnList[j]);
                         }
                     }
-                    cardOrder.Add(max + 1);
-                    ((TextBox)g.Children[5]).Text = "New Card";
-                    ((TextBox)g.Children[5]).SizeChanged += resizeTextBox;
-                    ((GridSplitter)g.Children[4]).DragDelta += resizeY;
-                    ((GridSplitter)g.Children[3]).DragDelta += resizeX;
-                    ((GridSplitter)g.Children[2]).DragDelta += resizeY;
-                    ((GridSplitter)g.Children[1]).DragDelta += resizeX;
-                    canvas.Children.Add(cards[cards.Count - 1]);
-                    select(cards.Count - 1);
-                    adjustCards();
-                    // The title's text and font come from this paragraph's text and font
-                    // properties.
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-
-                    ((TextBox)g.Children[5]).Text = range.Text;
-                    ((TextBox)g.Children[5]).FontFamily = returnList[j].FontFamily;
-                    ((TextBox)g.Children[5]).FontSize = returnList[j].FontSize;
-                    ((TextBox)g.Children[5]).FontStyle = returnList[j].FontStyle;
-                    ((TextBox)g.Children[5]).FontWeight = returnList[j].FontWeight;
-                    ((TextBox)g.Children[5]).UpdateLayout();
-                    // Run again after the title font changes, because card size depends on it.
-                    adjustCards();
-                    caseFlag = 1;
                 }
-                else if (caseFlag == 1)
-                {
-                    BrushConverter bc = new BrushConverter();
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-                    ((GroupBox)cards[cards.Count - 1].Children[0]).Background = ((SolidColorBrush)bc.ConvertFromString(range.Text));
-                    caseFlag = 2;
-                }
-                else if (caseFlag == 2)
-                {
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-                    // Numbers are parsed with the current culture, matching how save wrote them
-                    // with ToString.
-                    cards[cards.Count - 1].ColumnDefinitions[1].Width = new GridLength(double.Parse(range.Text));
-                    caseFlag = 3;
-                }
-                else if (caseFlag == 3)
-                {
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-                    cards[cards.Count - 1].RowDefinitions[1].Height = new GridLength(double.Parse(range.Text));
-                    caseFlag = 4;
-                }
-                else if (caseFlag == 4)
-                {
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-                    // Overwrites the order assigned on creation; duplicates in the file are kept
-                    // as they are.
-                    cardOrder[cardOrder.Count - 1] = int.Parse(range.Text);
-                    cardText[cardText.Count - 1].text.Document.Blocks.Clear();
-                    caseFlag = 5;
-                }
-                else if(caseFlag == 5)
-                {
-                    TextRange range = new TextRange(returnList[j].ContentStart, returnList[j].ContentEnd);
-                    // Must match the separator written by save exactly; any paragraph that
-                    // differs, even by whitespace, becomes card content.
-                    if (range.Text == "_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_-_")
-                    {
-                        caseFlag = 0;
-                    }
-                    else
-                    {
-                        cardText[cardText.Count - 1].text.Document.Blocks.Add(returnList[j]);
-                    }
-                }
+            }
+            catch
+            {
+                clear();
+                System.Windows.MessageBox.Show("File is not a deck.");
+                return;
             }
             adjustCards();
             // After a command-line or instruction load this is the unused dialog's empty FileName.
@@ -678,9 +697,10 @@ namespace Throughline
                 TextRange range = new TextRange(doc.ContentStart, doc.ContentEnd);
                 try
                 {
-                    FileStream file = new FileStream(path, FileMode.Create); //Open a file stream.
-                    range.Save(file, DataFormats.Rtf); //Save a file stream.
-                    file.Close();
+                    using (FileStream file = new FileStream(path, FileMode.Create)) //Open a file stream.
+                    {
+                        range.Save(file, DataFormats.Rtf); //Save a file stream.
+                    }
                 }
                 catch
                 {
@@ -727,9 +747,10 @@ namespace Throughline
                 TextRange range = new TextRange(doc.ContentStart, doc.ContentEnd);
                 try
                 {
-                    FileStream file = new FileStream(exportPath, FileMode.Create); //Open a file stream.
-                    range.Save(file, DataFormats.Rtf); //Save a file stream.
-                    file.Close();
+                    using (FileStream file = new FileStream(exportPath, FileMode.Create)) //Open a file stream.
+                    {
+                        range.Save(file, DataFormats.Rtf); //Save a file stream.
+                    }
                 }
                 catch
                 {

@@ -46,11 +46,15 @@ namespace Throughline
         private void Font_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.FontDialog f = new System.Windows.Forms.FontDialog();
-            // Float.Parse fails when the selection spans mixed fonts or sizes, because the value
-            // returned then is not a single font or number. It also follows the current culture,
-            // so a decimal size such as "10.5" is read differently under a culture whose decimal
-            // separator is a comma.
-            f.Font = new System.Drawing.Font(new System.Drawing.FontFamily(((FontFamily)text.Selection.GetPropertyValue(RichTextBox.FontFamilyProperty)).Source), float.Parse(text.Selection.GetPropertyValue(RichTextBox.FontSizeProperty).ToString()));
+            // When the selection spans mixed fonts or sizes, the value returned is not a single
+            // font or number, so the read fails and the dialog opens on its default font.
+            try
+            {
+                f.Font = new System.Drawing.Font(new System.Drawing.FontFamily(((FontFamily)text.Selection.GetPropertyValue(RichTextBox.FontFamilyProperty)).Source), float.Parse(text.Selection.GetPropertyValue(RichTextBox.FontSizeProperty).ToString()));
+            }
+            catch
+            {
+            }
             if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // Earlier formatting is cleared first, so no colour or decoration from before
@@ -66,12 +70,14 @@ namespace Throughline
                     text.Selection.ApplyPropertyValue(RichTextBox.FontWeightProperty, "Bold");
                 else
                     text.Selection.ApplyPropertyValue(RichTextBox.FontWeightProperty, "Normal");
-                // Strikeout and underline both set the same TextDecorations property. When both
-                // are chosen, underline is applied last and replaces strikethrough.
+                // Strikeout and underline both set the same TextDecorations property, so they are
+                // gathered into one collection and applied together.
+                TextDecorationCollection decorations = new TextDecorationCollection();
                 if (f.Font.Strikeout)
-                    text.Selection.ApplyPropertyValue(Inline.TextDecorationsProperty, TextDecorations.Strikethrough);
+                    decorations.Add(TextDecorations.Strikethrough);
                 if (f.Font.Underline)
-                    text.Selection.ApplyPropertyValue(Inline.TextDecorationsProperty, TextDecorations.Underline);
+                    decorations.Add(TextDecorations.Underline);
+                text.Selection.ApplyPropertyValue(Inline.TextDecorationsProperty, decorations);
             }
 
             text.Focus();
