@@ -199,12 +199,12 @@ namespace Throughline
             for (int k = 0; k < cards.Count; k++)
             {
                 //Checks bounds. The card title head is where I set the bounds as it is the only part you're really supposed to click on anyway.
-                double top = cardLocs[k].X + cards[k].ColumnDefinitions[0].ActualWidth;
-                double left = cardLocs[k].Y + cards[k].RowDefinitions[0].ActualHeight;
+                double left = cardLocs[k].X + cards[k].ColumnDefinitions[0].ActualWidth;
+                double top = cardLocs[k].Y + cards[k].RowDefinitions[0].ActualHeight;
                 // When cards overlap, the last match in list order wins both selection and
                 // dragging.
-                if (top < oldMouseLoc.X && top + ((GroupBox)cards[k].Children[0]).ActualWidth > oldMouseLoc.X
-                    && left < oldMouseLoc.Y && left + ((GroupBox)cards[k].Children[0]).ActualHeight > oldMouseLoc.Y)
+                if (left < oldMouseLoc.X && left + ((GroupBox)cards[k].Children[0]).ActualWidth > oldMouseLoc.X
+                    && top < oldMouseLoc.Y && top + ((GroupBox)cards[k].Children[0]).ActualHeight > oldMouseLoc.Y)
                 {
                     select(k);
                     moveIndex = k;
