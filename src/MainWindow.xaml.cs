@@ -625,7 +625,7 @@ namespace Throughline
                
             }
         }
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void titleColor_Click(object sender, RoutedEventArgs e)
         {
             //Opens the color dialog and sets the text color of the selected card.
             if (selectedCard < 0 || selectedCard > cards.Count - 1) return;
@@ -830,7 +830,7 @@ namespace Throughline
         /// Clears path so that save prompts for a file, then restores the old path, so the deck
         /// keeps its previous save target afterwards.
         /// </summary>
-        private void MenuItem_Click(object sender, RoutedEventArgs e)
+        private void saveAs(object sender, RoutedEventArgs e)
         {
             //Save As function basically.
             string x = path;

@@ -83,7 +83,7 @@ namespace Throughline
             text.Focus();
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void Color_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.ColorDialog f = new System.Windows.Forms.ColorDialog();
             if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
