@@ -766,7 +766,7 @@ namespace Throughline
             //Print behavior code.
             if (cardText.Count == 0) return;
             PrintDialog p = new PrintDialog();
-            if ((bool)p.ShowDialog().GetValueOrDefault())
+            if (p.ShowDialog().GetValueOrDefault())
             {
                 FlowDocument flow = new FlowDocument();
                 int k = cardText.Count;
